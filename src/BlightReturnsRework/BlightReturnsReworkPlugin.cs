@@ -37,7 +37,7 @@ namespace BlightReturnsRework
             On.RoR2.Language.SetFolders += LoadLanguage.fixme;
 
             //Dot changes
-            if (BepInEx.Bootstrap.Chainloader.PluginInfos.ContainsKey("com.Torrovio.LinearDamage"))
+            if (BepInEx.Bootstrap.Chainloader.PluginInfos.ContainsKey("com.FenveTor.LinearDamage"))
             {
                 SneedHooks.ModifyFinalDamage.ModifyFinalDamageActions += ModifyFinalDamage_Additive;
             }
