@@ -34,7 +34,7 @@ namespace BlightReturnsRework
                 return;
             }
 
-            On.RoR2.Language.SetFolders += LoadLanguage.fixme;
+            On.RoR2.Language.SetFolders += LoadLanguage.Language_SetFolders;
 
             //Dot changes
             if (BepInEx.Bootstrap.Chainloader.PluginInfos.ContainsKey("com.FenveTor.LinearDamage"))

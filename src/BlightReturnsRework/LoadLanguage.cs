@@ -15,7 +15,7 @@ namespace BlightReturnsRework
         {
             get => Path.Combine(assemblyDir, "language");
         }
-        internal static void fixme(On.RoR2.Language.orig_SetFolders orig, Language self, IEnumerable<string> newFolders)
+        internal static void Language_SetFolders(On.RoR2.Language.orig_SetFolders orig, Language self, IEnumerable<string> newFolders)
         {
             // Without a language folder next to the assembly, the game's folder list passes
             // through unchanged.
