@@ -75,7 +75,7 @@ namespace BlightReturnsRework
                 if (c.TryGotoNext(MoveType.After,
                     x => x.MatchLdcR4(5.0f)))
                 {
-                    c.EmitDelegate<System.Func<float, float>>((originalProcCoeff) =>
+                    c.EmitDelegate<System.Func<float, float>>((originalDuration) =>
                     {
                         return 10.0f;
                     });

@@ -23,12 +23,12 @@ namespace BlightReturnsRework
             {
                 // Adds only the subfolder named after the language being loaded, such as "en";
                 // Union drops any folder already in the list.
-                IEnumerable<string> languageFilesInDirectory = Directory.EnumerateDirectories(Path.Combine(new string[]
+                IEnumerable<string> languageFolders = Directory.EnumerateDirectories(Path.Combine(new string[]
                 {
                     languageRoot
                 }), self.name);
 
-                orig(self, newFolders.Union(languageFilesInDirectory));
+                orig(self, newFolders.Union(languageFolders));
 
             }
             else
