@@ -53,7 +53,7 @@ namespace BlightReturnsRework
 
             // Blocks until the prefab loads; it has to happen before any pool spawns, or early
             // pools keep Blight on every tick.
-            SuppressBlightComponent suppressBlightComponent = Addressables.LoadAssetAsync<GameObject>("5954b24e8404c1e4695488397f07fd14").WaitForCompletion().AddComponent<SuppressBlightComponent>();
+            Addressables.LoadAssetAsync<GameObject>("5954b24e8404c1e4695488397f07fd14").WaitForCompletion().AddComponent<SuppressBlightComponent>();
         }
 
         private void OnLoadActions()

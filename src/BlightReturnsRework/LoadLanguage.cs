@@ -23,10 +23,7 @@ namespace BlightReturnsRework
             {
                 // Adds only the subfolder named after the language being loaded, such as "en";
                 // Union drops any folder already in the list.
-                IEnumerable<string> languageFolders = Directory.EnumerateDirectories(Path.Combine(new string[]
-                {
-                    languageRoot
-                }), self.name);
+                IEnumerable<string> languageFolders = Directory.EnumerateDirectories(languageRoot, self.name);
 
                 orig(self, newFolders.Union(languageFolders));
 
