@@ -70,7 +70,7 @@ namespace BlightReturnsRework
             // unchanged.
             if (c.TryGotoNext(
                 x => x.MatchLdfld("RoR2.DamageInfo", "damageType"),
-                x => x.MatchLdcI4(1048576)))
+                x => x.MatchLdcI4((int)DamageType.BlightOnHit)))
             {
                 if (c.TryGotoNext(MoveType.After,
                     x => x.MatchLdcR4(5.0f)))
